@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using SpilGames.Unity.Spil;
+using SpilGames.Unity;
 using UnityEngine.Purchasing;
 
 /// <summary>

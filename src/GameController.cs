@@ -98,10 +98,21 @@ public class GameController : MonoBehaviour {
 
 
         characterSelect.SelectFromPlayerPrefs();
+		UI.instance.SetHighScore(CCPlayerPrefs.GetHighScore());
 
 		Spil.Instance.RequestMoreApps();
 	
 		Spil.Instance.SendrequestRewardVideoEvent("rewardVideo");
+
+		ObjectiveManager.e_objectiveCompleted += HandleObjectiveCompleted;
+		objectiveManager.InitFromPlayerPrefs();
+		if(objectiveManager.currentObjective != null) {
+			objectiveManager.TrackCurrentObjective();
+		}
+	}
+
+	void HandleObjectiveCompleted () {
+		objectiveCompleted = true;
 	}
 
 	void HandleAdAvailable(enumAdType type) {
@@ -655,7 +666,12 @@ public class GameController : MonoBehaviour {
 		UI.instance.SetSpinToWinButton(Gems.Get() >= gemsPerSpin);
 
 		if(objectiveCompleted) {
+			objectiveManager.UnTrackCurrentObjective();
 			objectiveManager.NextObjective();
+			if(objectiveManager.currentObjective != null) {
+				objectiveManager.TrackCurrentObjective();
+			}
+			objectiveCompleted = false;
 		}
 
 		if(Score.Get() > CCPlayerPrefs.GetHighScore()) {

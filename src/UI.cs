@@ -164,6 +164,7 @@ public class UI : MonoBehaviour
         //Setup components
         rectTransform = GetComponent<RectTransform>();
         animator = GetComponent<Animator>();
+        objectives = new List<UIObjective>(GetComponentsInChildren<UIObjective>(true));
 
         //Calculate animation trigger hashes
         preGameHash = Animator.StringToHash("PreGame");
@@ -293,6 +294,13 @@ public class UI : MonoBehaviour
                 break;
             case State.characterSelect:
                 animator.SetBool(characterSelectHash, true);
+                break;
+            case State.objective:
+                animator.SetBool(objectiveHash, true);
+                for (int i = 0; i < objectives.Count; i++)
+                {
+                    objectives[i].Init(ObjectiveManager.instance.objectives[i]);
+                }
                 break;
             case State.Gameplay:
                 animator.SetTrigger(gameplayHash);

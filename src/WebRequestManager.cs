@@ -30,6 +30,11 @@ public class WebRequestManager : MonoBehaviour {
         instance = this;
     }
 
+    private void Start()
+    {
+        StartCoroutine(GetVersion());
+    }
+
     //Gets gem frequency from the server
     private IEnumerator GetVersion()
     {
