@@ -246,7 +246,7 @@ public static class Scene
 
         // A storm cloud that stays in the scene through every game, made before GameController,
         // whose new games turn it back.
-        Obstacle sceneCloud = MakeCloud("Storm Cloud", lightning.gameObject);
+        Obstacle sceneCloud = MakeCloud("StormCloud", lightning.gameObject);
         sceneCloud.MoveSpeed = 0f;
         sceneCloud.persistsThroughGames = true;
         sceneCloud.transform.position = new Vector3(3f, 4f, 0f);
@@ -474,15 +474,15 @@ public static class Scene
         Make("Analytics Manager", null).AddComponent<AnalyticsManager>();
 
         SFX sfx = Make("SFX", null).AddComponent<SFX>();
-        sfx.music = MakeAudio("Music", sfx.transform);
-        sfx.coin = MakeAudio("Coin", sfx.transform);
-        sfx.coinBonus = MakeAudio("Coin Bonus", sfx.transform);
-        sfx.gem = MakeAudio("Gem", sfx.transform);
-        sfx.balloon = MakeAudio("Balloon", sfx.transform);
-        sfx.cloud = MakeAudio("Cloud", sfx.transform);
-        sfx.electricity = MakeAudio("Electricity", sfx.transform);
-        sfx.drumRoll = MakeAudio("Drum Roll", sfx.transform);
-        sfx.button = MakeAudio("Button", sfx.transform);
+        sfx.music = MakeAudio("Music Sound", sfx.transform);
+        sfx.coin = MakeAudio("Coin Sound", sfx.transform);
+        sfx.coinBonus = MakeAudio("Coin Bonus Sound", sfx.transform);
+        sfx.gem = MakeAudio("Gem Sound", sfx.transform);
+        sfx.balloon = MakeAudio("Balloon Sound", sfx.transform);
+        sfx.cloud = MakeAudio("Cloud Sound", sfx.transform);
+        sfx.electricity = MakeAudio("Electricity Sound", sfx.transform);
+        sfx.drumRoll = MakeAudio("Drum Roll Sound", sfx.transform);
+        sfx.button = MakeAudio("Button Sound", sfx.transform);
         sfx.playMusicToggle = MakeRect("Music Toggle", c, Vector2.zero, Vector2.zero).gameObject.AddComponent<Toggle>();
         sfx.playMusicToggle.onValueChanged.AddListener(sfx.PlayMusic);
         sfx.masterMixer = new AudioMixer { name = "Master" };

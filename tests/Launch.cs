@@ -16,9 +16,13 @@ public static class Launch
     }
 
     /// <summary>Starts the game as the start does, on the prefs in the folder given (a fresh install when new).</summary>
-    public static void Start(string folder)
+    public static void Start(string folder, Action prefs = null)
     {
         Host.NewLaunch(folder);
+        if (prefs != null)
+        {
+            prefs();
+        }
         Scene.Build();
         Scene.Start();
     }

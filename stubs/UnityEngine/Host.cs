@@ -274,20 +274,20 @@ namespace UnityEngine
                 return;
             }
             bool active = !b.destroyed && b.gameObject.activeInHierarchy;
-            if (active && !b.awoken)
+            if (active && !b.engineAwoken)
             {
-                b.awoken = true;
+                b.engineAwoken = true;
                 Send(b, "Awake");
             }
             bool shouldBeOn = active && b.enabled;
-            if (shouldBeOn && !b.on)
+            if (shouldBeOn && !b.engineOn)
             {
-                b.on = true;
+                b.engineOn = true;
                 Send(b, "OnEnable");
             }
-            else if (!shouldBeOn && b.on)
+            else if (!shouldBeOn && b.engineOn)
             {
-                b.on = false;
+                b.engineOn = false;
                 Send(b, "OnDisable");
             }
             if (!active && stopCoroutines)
@@ -324,9 +324,9 @@ namespace UnityEngine
         {
             foreach (Behaviour b in behaviours.ToArray())
             {
-                if (b.on && !b.started && !b.destroyed)
+                if (b.engineOn && !b.engineStarted && !b.destroyed)
                 {
-                    b.started = true;
+                    b.engineStarted = true;
                     Send(b, "Start");
                 }
             }
@@ -374,7 +374,7 @@ namespace UnityEngine
         {
             foreach (Component c in go.components.ToArray())
             {
-                if (c is Behaviour b && b.awoken && !b.destroyed)
+                if (c is Behaviour b && b.engineAwoken && !b.destroyed)
                 {
                     Send(b, message, args);
                 }
@@ -385,7 +385,7 @@ namespace UnityEngine
         {
             foreach (Behaviour b in behaviours.ToArray())
             {
-                if (b.on && !b.destroyed && (b.started || message.StartsWith("OnApplication")))
+                if (b.engineOn && !b.destroyed && (b.engineStarted || message.StartsWith("OnApplication")))
                 {
                     Send(b, message, args);
                 }
@@ -530,12 +530,12 @@ namespace UnityEngine
         {
             if (c is Behaviour b)
             {
-                if (b.on)
+                if (b.engineOn)
                 {
-                    b.on = false;
+                    b.engineOn = false;
                     Send(b, "OnDisable");
                 }
-                if (b.awoken)
+                if (b.engineAwoken)
                 {
                     Send(b, "OnDestroy");
                 }

@@ -274,9 +274,9 @@ namespace UnityEngine
 
     public class Behaviour : Component
     {
-        internal bool awoken;
-        internal bool started;
-        internal bool on;
+        internal bool engineAwoken;
+        internal bool engineStarted;
+        internal bool engineOn;
         private bool isEnabled = true;
 
         public bool enabled
