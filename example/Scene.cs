@@ -455,6 +455,8 @@ public static class Scene
         social.bounces = Tiers("bounces", 2, 20);
         social.score = Tiers("score", 20, 200);
         social.firstGame = Tiers("first_game", 1)[0];
+        social.screenshotTestRenderer = MakeSprite("Screenshot Preview", c);
+        social.screenshotTestRenderer.material = new Material { name = "Screenshot Preview" };
         social.screenshotWidth = 400;
         social.screenshotHeight = 400;
 

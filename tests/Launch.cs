@@ -1,13 +1,18 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>A launch of the start's own scene with a prefs folder of its own.</summary>
+/// <summary>Launches of the start's own scene, each with a prefs folder of its own, driven by the start's commands.</summary>
 public static class Launch
 {
+    /// <summary>What Debug.Log printed since the launch.</summary>
+    public static List<string> logs;
+
     public static string NewFolder()
     {
         string folder = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
@@ -15,22 +20,65 @@ public static class Launch
         return folder;
     }
 
-    /// <summary>Starts the game as the start does, on the prefs in the folder given (a fresh install when new).</summary>
-    public static void Start(string folder, Action prefs = null)
+    /// <summary>Starts the game as the start does, on the prefs of the folder, after setting the prefs given.</summary>
+    public static string Start(string folder, Action prefs = null)
     {
         Host.NewLaunch(folder);
+        logs = new List<string>();
+        Application.logMessageReceived += (message, stack, type) => logs.Add(message);
         if (prefs != null)
         {
             prefs();
         }
         Scene.Build();
         Scene.Start();
+        return folder;
     }
 
     public static string Fresh()
     {
-        string folder = NewFolder();
-        Start(folder);
-        return folder;
+        return Start(NewFolder());
+    }
+
+    /// <summary>A launch after the tutorial was played, with the prefs given.</summary>
+    public static string Played(Action prefs = null)
+    {
+        return Start(NewFolder(), () =>
+        {
+            CCPlayerPrefs.SetTutorialFinished(true);
+            if (prefs != null)
+            {
+                prefs();
+            }
+        });
+    }
+
+    /// <summary>Runs the start's commands, one a line.</summary>
+    public static void Run(string commands)
+    {
+        foreach (string line in commands.Split('\n'))
+        {
+            Assert.True(Program.Run(line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries)));
+        }
+    }
+
+    public static GameObject Find(string name)
+    {
+        return Host.SceneObjects().FirstOrDefault(g => g.name == name);
+    }
+
+    public static int Count(string name)
+    {
+        return Host.SceneObjects().Count(g => g.name == name);
+    }
+
+    public static PlayerController Player
+    {
+        get { return UnityEngine.Object.FindObjectOfType<PlayerController>(); }
+    }
+
+    public static bool Logged(string text)
+    {
+        return logs.Any(l => l.Contains(text));
     }
 }
