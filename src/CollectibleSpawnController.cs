@@ -71,9 +71,9 @@ public class CollectibleSpawnController : MonoBehaviour
         Vector3 spawnPos = Vector3.Lerp(spawnBottom, spawnTop, Random.value);
 
         GameObject gem = Instantiate(gemPrefab, spawnPos, Quaternion.identity);
-        // Gems spawned on the right move right and those on the left move left, as SetDirection
-        // receives.
-        gem.GetComponent<Movement>().SetDirection(right ? Direction.right : Direction.left);
+        // Gems spawned on the right move left and those on the left move right, so both drift
+        // in across the level.
+        gem.GetComponent<Movement>().SetDirection(right ? Direction.left : Direction.right);
     }
 
     public void StartSpawningGems()
