@@ -5,13 +5,6 @@ using Xunit;
 /// <summary>Deaths, continues, pausing, game over and Escape.</summary>
 public class DeathTests
 {
-    /// <summary>Bounces on the storm cloud, which turns to lightning, then touches the lightning.</summary>
-    public static void DieByLightning()
-    {
-        Launch.Find("StormCloud").transform.position = Launch.Player.transform.position + Vector3.down;
-        Launch.Run("touch StormCloud\nwait 0.2\ntouch Lightning");
-    }
-
     private static void WaitFor(string name)
     {
         for (int i = 0; i < 60 * 60 && Launch.Find(name) == null; i++)
@@ -27,7 +20,7 @@ public class DeathTests
         PlayerController player = Launch.Player;
         Material critter = player.critterParent.GetComponentInChildren<CritterAttributes>().tintMaterials[0];
         Launch.Run("tap");
-        DieByLightning();
+        Launch.DieByLightning();
         float y = player.transform.position.y;
         Assert.Equal(PlayerController.State.GameOver, player.currentState);
         Assert.True(Launch.Logged("Spil playerDies"));
@@ -78,7 +71,7 @@ public class DeathTests
         Launch.Run("tap\ntouch Coin\nwait 4");
         int score = Score.Get();
         Assert.True(score > 0);
-        DieByLightning();
+        Launch.DieByLightning();
         Launch.Run("wait 2");
         Assert.Equal(UI.State.Continue, UI.currentState);
         Assert.Equal("2 gems", UI.instance.gemsContinueText.text);
@@ -103,7 +96,7 @@ public class DeathTests
     {
         Launch.Played();
         Launch.Run("tap");
-        DieByLightning();
+        Launch.DieByLightning();
         Launch.Run("wait 2\npress UI.ContinueGems");
         Assert.Equal(UI.OverlayState.shop, UI.currentOverlayState);
         Assert.Equal(UI.State.Continue, UI.currentState);
@@ -115,7 +108,7 @@ public class DeathTests
     {
         Launch.Played();
         Launch.Run("tap");
-        DieByLightning();
+        Launch.DieByLightning();
         Launch.Run("wait 2\npress UI.ContinueAd");
         Assert.Equal(UI.TransitionState.transitioning, UI.currentTransitionState);
         Launch.Run("wait 1.5");
@@ -183,7 +176,7 @@ public class DeathTests
         Launch.Played(() => CCPlayerPrefs.SetGems(150));
         Launch.Run("tap\ntouch Coin\ntouch Coin");
         int score = Score.Get();
-        DieByLightning();
+        Launch.DieByLightning();
         Launch.Run("wait 2\npress UI.ContinueDismiss\nwait 0.1");
         UI ui = UI.instance;
         Assert.Equal(UI.State.GameOver, UI.currentState);
@@ -230,7 +223,7 @@ public class DeathTests
         Launch.Run("key Escape\nwait 4");
         Assert.Equal(UI.State.Gameplay, UI.currentState);
 
-        DieByLightning();
+        Launch.DieByLightning();
         Launch.Run("wait 2\nkey Escape\nwait 0.1");
         Assert.Equal(UI.State.GameOver, UI.currentState);
         Launch.Run("key Escape\nwait 1.5");

@@ -81,4 +81,20 @@ public static class Launch
     {
         return logs.Any(l => l.Contains(text));
     }
+
+    /// <summary>Bounces on the storm cloud, which turns to lightning, then touches the lightning.</summary>
+    public static void DieByLightning()
+    {
+        Find("StormCloud").transform.position = Player.transform.position + Vector3.down;
+        Run("touch StormCloud\nwait 0.2\ntouch Lightning");
+    }
+
+    /// <summary>Plays a run to the game-over screen.</summary>
+    public static void PlayToGameOver()
+    {
+        Run("tap");
+        DieByLightning();
+        Run("wait 2\npress UI.ContinueDismiss\nwait 0.1");
+        Assert.Equal(UI.State.GameOver, UI.currentState);
+    }
 }
