@@ -155,13 +155,20 @@ public class StartTests
             int port = 20000 + System.Environment.ProcessId % 20000;
             server.Prefixes.Add("http://127.0.0.1:" + port + "/");
             server.Start();
-            new Thread(() =>
+            server.BeginGetContext(result =>
             {
-                HttpListenerContext context = server.GetContext();
-                byte[] body = Encoding.UTF8.GetBytes("2.5");
-                context.Response.OutputStream.Write(body, 0, body.Length);
-                context.Response.Close();
-            }).Start();
+                try
+                {
+                    HttpListenerContext context = server.EndGetContext(result);
+                    byte[] body = Encoding.UTF8.GetBytes("2.5");
+                    context.Response.OutputStream.Write(body, 0, body.Length);
+                    context.Response.Close();
+                }
+                catch (HttpListenerException)
+                {
+                    // The listener closed with no request.
+                }
+            }, null);
             System.Environment.SetEnvironmentVariable(Scene.gemFrequencyUrlSetting, "http://127.0.0.1:" + port + "/gems");
             try
             {
