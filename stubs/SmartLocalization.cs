@@ -15,8 +15,7 @@ namespace SmartLocalization
         private static LanguageManager instance;
         private Dictionary<string, string> texts = new Dictionary<string, string>();
 
-        /// <summary>The code of the loaded language.</summary>
-        public string CurrentlyLoadedCulture { get; private set; }
+        private string loadedCode;
 
         /// <summary>Loads en-GB on first use.</summary>
         public static LanguageManager Instance
@@ -49,7 +48,7 @@ namespace SmartLocalization
                 }
             }
             texts = loaded;
-            CurrentlyLoadedCulture = code;
+            loadedCode = code;
             return true;
         }
 
@@ -64,7 +63,7 @@ namespace SmartLocalization
         {
             if (!Load(code))
             {
-                Debug.Log("No language data for " + code + "; keeping " + CurrentlyLoadedCulture);
+                Debug.Log("No language data for " + code + "; keeping " + loadedCode);
                 return;
             }
             if (OnChangeLanguage != null)

@@ -309,12 +309,10 @@ namespace UnityEngine
     {
         public float duration = 1f;
         public bool isPlaying { get; private set; }
-        public int particleCount { get; private set; }
 
         public void Play()
         {
             isPlaying = true;
-            particleCount = 1;
         }
 
         public void Stop()
@@ -322,9 +320,9 @@ namespace UnityEngine
             isPlaying = false;
         }
 
+        /// <summary>No particles are simulated, so there are none to clear.</summary>
         public void Clear()
         {
-            particleCount = 0;
         }
     }
 }

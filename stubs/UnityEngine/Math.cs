@@ -11,7 +11,7 @@ namespace UnityEngine
             return value < min ? min : value > max ? max : value;
         }
 
-        public static float Clamp01(float value)
+        internal static float Clamp01(float value)
         {
             return Clamp(value, 0f, 1f);
         }
@@ -125,7 +125,7 @@ namespace UnityEngine
             return v.x * v.x + v.y * v.y + v.z * v.z;
         }
 
-        public static Vector3 Scale(Vector3 a, Vector3 b)
+        internal static Vector3 Scale(Vector3 a, Vector3 b)
         {
             return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
         }
@@ -225,7 +225,7 @@ namespace UnityEngine
             return (float)(d < 0 ? d + 360.0 : d);
         }
 
-        public static Quaternion Inverse(Quaternion q)
+        internal static Quaternion Inverse(Quaternion q)
         {
             return new Quaternion(-q.x, -q.y, -q.z, q.w);
         }
@@ -235,7 +235,7 @@ namespace UnityEngine
             return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
         }
 
-        public static float Angle(Quaternion a, Quaternion b)
+        internal static float Angle(Quaternion a, Quaternion b)
         {
             float dot = Math.Min(Math.Abs(Dot(a, b)), 1f);
             return dot > 0.999999f ? 0f : (float)(Math.Acos(dot) * 2.0 * 180.0 / Math.PI);

@@ -106,11 +106,6 @@ namespace UnityEngine
             get { return (Transform)components[0]; }
         }
 
-        public GameObject gameObject
-        {
-            get { return this; }
-        }
-
         public bool activeInHierarchy
         {
             get
@@ -147,7 +142,7 @@ namespace UnityEngine
             return (T)AddComponent(typeof(T));
         }
 
-        public Component AddComponent(Type type)
+        internal Component AddComponent(Type type)
         {
             Component c = (Component)Activator.CreateInstance(type, true);
             if (c is Transform && components.Count > 0)
@@ -341,7 +336,6 @@ namespace UnityEngine
         public Transform parent
         {
             get { return parentTransform; }
-            set { SetParent(value); }
         }
 
         public Vector3 localPosition
@@ -362,7 +356,7 @@ namespace UnityEngine
             set { localScl = value; }
         }
 
-        public Vector3 lossyScale
+        internal Vector3 lossyScale
         {
             get { return parentTransform == null ? localScl : Vector3.Scale(parentTransform.lossyScale, localScl); }
         }
@@ -411,12 +405,12 @@ namespace UnityEngine
             }
         }
 
-        public Vector3 TransformPoint(Vector3 point)
+        internal Vector3 TransformPoint(Vector3 point)
         {
             return position + rotation * Vector3.Scale(lossyScale, point);
         }
 
-        public Vector3 InverseTransformPoint(Vector3 point)
+        internal Vector3 InverseTransformPoint(Vector3 point)
         {
             Vector3 local = Quaternion.Inverse(rotation) * (point - position);
             Vector3 scale = lossyScale;
