@@ -41,7 +41,7 @@ public static class Program
                     break;
                 }
             }
-            catch (Exception e) when (e is FormatException || e is ArgumentException || e is IndexOutOfRangeException || e is MissingMemberException)
+            catch (Exception e) when (e is FormatException || e is InvalidCastException || e is ArgumentException || e is IndexOutOfRangeException || e is MissingMemberException)
             {
                 Console.WriteLine("? " + line + ": " + e.Message);
                 continue;
@@ -129,7 +129,15 @@ public static class Program
         object[] args = argument == null
             ? null
             : new[] { Convert.ChangeType(argument, method.GetParameters()[0].ParameterType, CultureInfo.InvariantCulture) };
-        method.Invoke(component, args);
+        try
+        {
+            method.Invoke(component, args);
+        }
+        catch (TargetInvocationException e)
+        {
+            // As the engine's event system does, a handler's exception is logged and the game goes on.
+            Debug.LogException(e.InnerException);
+        }
     }
 
     /// <summary>

@@ -13,9 +13,16 @@ public static class Launch
     /// <summary>What Debug.Log printed since the launch.</summary>
     public static List<string> logs;
 
+    private static readonly string root = Path.Combine(Path.GetTempPath(), "game-tests", Environment.ProcessId.ToString());
+
     public static string NewFolder()
     {
-        string folder = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+        if (!Directory.Exists(root) && Directory.Exists(Path.GetDirectoryName(root)))
+        {
+            // Folders of earlier runs go.
+            Directory.Delete(Path.GetDirectoryName(root), true);
+        }
+        string folder = Path.Combine(root, Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(folder);
         return folder;
     }
