@@ -114,6 +114,7 @@ public static class Program
     {
         string[] parts = target.Split('.');
         Component component = Host.SceneObjects()
+            .Where(g => g.transform.parent == null)
             .SelectMany(g => g.GetComponentsInChildren<Component>(true))
             .FirstOrDefault(x => x.GetType().Name == parts[0]);
         if (component == null)

@@ -39,9 +39,15 @@ public static class Scene
         return rect;
     }
 
+    /// <summary>A UI object with an empty rect.</summary>
+    private static GameObject MakeUI(string name, Transform parent)
+    {
+        return MakeRect(name, parent, Vector2.zero, Vector2.zero).gameObject;
+    }
+
     private static Text MakeText(string name, Transform parent)
     {
-        return MakeRect(name, parent, Vector2.zero, Vector2.zero).gameObject.AddComponent<Text>();
+        return MakeUI(name, parent).AddComponent<Text>();
     }
 
     private static SpriteRenderer MakeSprite(string name, Transform parent)
@@ -303,7 +309,7 @@ public static class Scene
             Host.Prefab(warnings[i]);
         }
 
-        GameObject shop = MakeRect("Shop", c, Vector2.zero, Vector2.zero).gameObject;
+        GameObject shop = MakeUI("Shop", c);
         List<Text> prices = new List<Text>();
         for (int i = 0; i < 4; i++)
         {
@@ -311,16 +317,16 @@ public static class Scene
         }
 
         UI ui = canvas.AddComponent<UI>();
-        ui.overlayBox = MakeRect("Overlay", c, Vector2.zero, Vector2.zero).gameObject;
+        ui.overlayBox = MakeUI("Overlay", c);
         ui.shopObject = shop;
         ui.scoreText = new[] { MakeText("Score", c), MakeText("Game Over Score", c) };
         ui.highScoreText = new[] { MakeText("Best", c) };
         ui.gemsText = new[] { MakeText("Gems", c), MakeText("Shop Gems", shop.transform) };
-        ui.newGameObjects = new[] { MakeRect("Logo", c, Vector2.zero, Vector2.zero).gameObject };
-        ui.highScoreObject = MakeRect("Best Label", c, Vector2.zero, Vector2.zero).gameObject;
-        ui.newHighScoreText = MakeRect("New High Score", c, Vector2.zero, Vector2.zero).gameObject;
-        ui.adContinueButton = MakeRect("Ad Continue", c, Vector2.zero, Vector2.zero).gameObject.AddComponent<Button>();
-        ui.gemsContinueButton = MakeRect("Gems Continue", c, Vector2.zero, Vector2.zero).gameObject.AddComponent<Button>();
+        ui.newGameObjects = new[] { MakeUI("Logo", c) };
+        ui.highScoreObject = MakeUI("Best Label", c);
+        ui.newHighScoreText = MakeUI("New High Score", c);
+        ui.adContinueButton = MakeUI("Ad Continue", c).AddComponent<Button>();
+        ui.gemsContinueButton = MakeUI("Gems Continue", c).AddComponent<Button>();
         ui.adContinueText = MakeText("Ad Continue Text", ui.adContinueButton.transform);
         ui.gemsContinueText = MakeText("Gems Continue Text", ui.gemsContinueButton.transform);
         ui.continueActive = Color.white;
@@ -333,7 +339,7 @@ public static class Scene
         ui.largeFloatingFontSize = 160;
         ui.floatingTextPrefab = floatingText;
         ui.messageVerticalPosition = 0.75f;
-        GameObject transition = MakeRect("Transition", c, Vector2.zero, Vector2.zero).gameObject;
+        GameObject transition = MakeUI("Transition", c);
         ui.fullscreenTransition = transition.AddComponent<CanvasGroup>();
         ui.transitionTime = 0.3f;
         ui.horizontalObstacleWarningPrefab = warnings[0];
@@ -342,15 +348,15 @@ public static class Scene
         ui.chestParticles = MakeParticles("Chest Particles", c, 1f);
         ui.characterUnlockParent = MakeRect("Unlocked Character", c, Vector2.zero, Vector2.zero);
         ui.characterUnlockText = MakeText("Unlocked Text", c);
-        ui.freeGiftButton = MakeRect("Free Gift", c, Vector2.zero, Vector2.zero).gameObject;
+        ui.freeGiftButton = MakeUI("Free Gift", c);
         ui.freeGiftButton.SetActive(false);
-        ui.spinToWinButton = MakeRect("Spin To Win", c, Vector2.zero, Vector2.zero).gameObject;
+        ui.spinToWinButton = MakeUI("Spin To Win", c);
         ui.spinToWinButton.SetActive(false);
-        ui.pregameIconsObject = MakeRect("Pregame Icons", c, Vector2.zero, Vector2.zero).gameObject;
-        ui.pauseButton = MakeRect("Pause", c, Vector2.zero, Vector2.zero).gameObject;
+        ui.pregameIconsObject = MakeUI("Pregame Icons", c);
+        ui.pauseButton = MakeUI("Pause", c);
         ui.chestText = MakeText("Chest", c);
-        ui.adReadyObject = MakeRect("Ad Ready", c, Vector2.zero, Vector2.zero).gameObject;
-        ui.doubleGemsButton = MakeRect("Double Gems", shop.transform, Vector2.zero, Vector2.zero).gameObject;
+        ui.adReadyObject = MakeUI("Ad Ready", c);
+        ui.doubleGemsButton = MakeUI("Double Gems", shop.transform);
 
         GameObject eventSystem = Make("EventSystem", null);
         eventSystem.AddComponent<EventSystem>();
@@ -375,14 +381,14 @@ public static class Scene
         characterSelect.rotateSpeed = 60f;
         characterSelect.scrollPanel = content;
         characterSelect.scrollRect = scrollRect;
-        characterSelect.characterSelectButton = MakeRect("Select Button", c, Vector2.zero, Vector2.zero).gameObject;
-        characterSelect.characterUnlockButton = MakeRect("Unlock Button", c, Vector2.zero, Vector2.zero).gameObject;
+        characterSelect.characterSelectButton = MakeUI("Select Button", c);
+        characterSelect.characterUnlockButton = MakeUI("Unlock Button", c);
         characterSelect.unlockButtonText = MakeText("Unlock Price", characterSelect.characterUnlockButton.transform);
         characterSelect.nameText = MakeText("Character Name", c);
         characterSelect.lockedColour = new Color(0.1f, 0.1f, 0.1f);
 
         // Objectives: every kind, single-game and not, each with its entry on the objective screen.
-        GameObject objectiveScreen = MakeRect("Objective Screen", c, Vector2.zero, Vector2.zero).gameObject;
+        GameObject objectiveScreen = MakeUI("Objective Screen", c);
         ObjectiveManager objectiveManager = Make("Objective Manager", null).AddComponent<ObjectiveManager>();
         objectiveManager.objectives = new[]
         {
@@ -397,7 +403,7 @@ public static class Scene
         };
         for (int i = 0; i < objectiveManager.objectives.Length; i++)
         {
-            GameObject entry = MakeRect("Objective " + i, objectiveScreen.transform, Vector2.zero, Vector2.zero).gameObject;
+            GameObject entry = MakeUI("Objective " + i, objectiveScreen.transform);
             UIObjective uiObjective = entry.AddComponent<UIObjective>();
             uiObjective.description = MakeText("Description", entry.transform);
             uiObjective.gems = MakeText("Reward", entry.transform);
@@ -485,7 +491,7 @@ public static class Scene
         sfx.electricity = MakeAudio("Electricity Sound", sfx.transform);
         sfx.drumRoll = MakeAudio("Drum Roll Sound", sfx.transform);
         sfx.button = MakeAudio("Button Sound", sfx.transform);
-        sfx.playMusicToggle = MakeRect("Music Toggle", c, Vector2.zero, Vector2.zero).gameObject.AddComponent<Toggle>();
+        sfx.playMusicToggle = MakeUI("Music Toggle", c).AddComponent<Toggle>();
         sfx.playMusicToggle.onValueChanged.AddListener(sfx.PlayMusic);
         sfx.masterMixer = new AudioMixer { name = "Master" };
 

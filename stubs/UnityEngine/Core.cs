@@ -88,6 +88,10 @@ namespace UnityEngine
         private static void Write(string message, string stackTrace, LogType type)
         {
             Console.WriteLine(type == LogType.Log ? message : type + ": " + message);
+            if (!string.IsNullOrEmpty(stackTrace))
+            {
+                Console.WriteLine(stackTrace);
+            }
             Application.Report(message, stackTrace, type);
         }
 
@@ -103,7 +107,7 @@ namespace UnityEngine
 
         public static void LogException(Exception exception)
         {
-            Write(exception.GetType().Name + ": " + exception.Message + "\n" + exception.StackTrace, exception.StackTrace, LogType.Exception);
+            Write(exception.GetType().Name + ": " + exception.Message, exception.StackTrace, LogType.Exception);
         }
     }
 
