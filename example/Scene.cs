@@ -290,7 +290,8 @@ public static class Scene
         // The UI canvas, made before GameController, whose first state fills it.
         GameObject canvas = Make("Canvas", null);
         canvas.AddComponent<RectTransform>();
-        canvas.AddComponent<Animator>();
+        // The chest plays over the game-over screen on a layer of its own.
+        canvas.AddComponent<Animator>().ownLayerTriggers.Add(Animator.StringToHash("ChestAnimation"));
         Transform c = canvas.transform;
 
         GameObject floatingText = new GameObject("FloatingText");

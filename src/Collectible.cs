@@ -135,8 +135,7 @@ public class Collectible : MonoBehaviour
     }
 
     /// <summary>
-    /// On a solid collision a coin raises the coin event and any other type raises the gem event,
-    /// physics coins included.
+    /// On a solid collision each type raises its own event, as on a trigger.
     /// </summary>
     void OnCollisionEnter2D(Collision2D col)
     {
@@ -155,6 +154,13 @@ public class Collectible : MonoBehaviour
                     e_coinCollected();
                 }
 
+            }
+            else if (type == Type.physicsCoin)
+            {
+                if (e_physicsCoinCollected != null)
+                {
+                    e_physicsCoinCollected();
+                }
             }
             else
             {

@@ -47,7 +47,7 @@ public class ObjectiveManager : MonoBehaviour {
                 objectives[i].Add(objectives[i].target);
             }
             // get progress from this objective
-            else if (!currentObjective.singleGame)
+            else if (currentObjective != null && !currentObjective.singleGame)
             {
                 currentObjective.Add(CCPlayerPrefs.GetCurrentObjectiveProgress());
             }
@@ -159,6 +159,8 @@ public class ObjectiveManager : MonoBehaviour {
 
     private void OnApplicationQuit()
     {
+        if (currentObjective == null)
+            return;
         // if current objective is completed, set the current objective to be the next one
         if (currentObjective.Completed())
         {

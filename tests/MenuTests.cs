@@ -85,6 +85,9 @@ public class MenuTests
         Assert.False(UI.instance.freeGiftButton.activeSelf);
         DateTime next = DateTime.Parse(CCPlayerPrefs.GetNextGiftString());
         Assert.InRange(next - DateTime.Now, TimeSpan.FromMinutes(389), TimeSpan.FromMinutes(390));
+        // The chest plays over the game-over screen, so Escape still retries.
+        Launch.Run("key Escape\nwait 1.5");
+        Assert.Equal(UI.State.PreGame, UI.currentState);
 
         Launch.Start(folder);
         Launch.PlayToGameOver();

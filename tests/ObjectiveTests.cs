@@ -65,6 +65,16 @@ public class ObjectiveTests
     }
 
     [Fact]
+    public void PhysicsCoinsDoNotCountAsGems()
+    {
+        Launch.Played(() => CCPlayerPrefs.SetCurrentObjective(3));
+        Launch.Run("tap\nwait 4\ntouch Balloon below\nwait 0.3\ntouch PhysicsCoin\ntouch PhysicsCoin");
+        Assert.Equal(0, Manager.currentObjective.Count());
+        Host.ApplicationQuit();
+        Assert.Equal(3, CCPlayerPrefs.GetCurrentObjective());
+    }
+
+    [Fact]
     public void PastTheLastObjectiveNothingIsTracked()
     {
         Launch.Played(() => CCPlayerPrefs.SetCurrentObjective(7));
@@ -77,5 +87,12 @@ public class ObjectiveTests
         Assert.False(ObjectiveManager.tracking);
         Launch.Run("press UI.RetryButton\nwait 1.5\ntap\nwait 0.3");
         Assert.Equal(UI.State.Gameplay, UI.currentState);
+
+        // With none left, a launch marks every objective done and a quit saves nothing new.
+        Launch.Played(() => CCPlayerPrefs.SetCurrentObjective(8));
+        Assert.True(System.Array.TrueForAll(Manager.objectives, o => o.Completed()));
+        Host.ApplicationQuit();
+        Assert.Equal(8, CCPlayerPrefs.GetCurrentObjective());
+        Assert.False(Launch.Logged("Exception"));
     }
 }

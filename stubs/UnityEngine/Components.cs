@@ -258,6 +258,9 @@ namespace UnityEngine
         private Dictionary<int, bool> bools = new Dictionary<int, bool>();
         private int currentState;
 
+        /// <summary>Host API: triggers that play on a layer of their own and leave layer 0's state.</summary>
+        public HashSet<int> ownLayerTriggers = new HashSet<int>();
+
         /// <summary>FNV-1a of the name: the same in every run.</summary>
         public static int StringToHash(string name)
         {
@@ -271,7 +274,10 @@ namespace UnityEngine
 
         public void SetTrigger(int id)
         {
-            currentState = id;
+            if (!ownLayerTriggers.Contains(id))
+            {
+                currentState = id;
+            }
         }
 
         public void SetBool(int id, bool value)
