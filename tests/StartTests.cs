@@ -115,10 +115,16 @@ public class StartTests
         Assert.Equal("Win een figuur voor 100 edelstenen", localisation.gameOver.unlockCharacter.text);
         Assert.Contains("message \"Tik om te springen\"", Program.Describe());
 
-        // A language without data keeps the current one.
-        Launch.Run("press Localisation.ChangeLanguage 3");
-        Assert.Equal("Winkel", localisation.shop.title.text);
-        Assert.True(Launch.Logged("No language data for de-DE"));
+        // Every language offered loads each en-GB key and shows the menu message in it.
+        string[] keys = File.ReadAllLines(Path.Combine(System.AppContext.BaseDirectory, "Language.en-GB.txt")).Select(l => l.Split('=')[0]).ToArray();
+        for (int i = 2; i < 16; i++)
+        {
+            Launch.Run("press Localisation.ChangeLanguage " + i);
+            SmartLocalization.LanguageManager language = SmartLocalization.LanguageManager.Instance;
+            Assert.All(keys, key => Assert.NotEqual(key, language.GetTextValue(key)));
+            Assert.Contains("message \"" + language.GetTextValue("Pregame.Instruction") + "\"", Program.Describe());
+        }
+        Assert.False(Launch.Logged("No language data"));
     }
 
     [Fact]
