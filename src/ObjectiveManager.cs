@@ -160,7 +160,9 @@ public class ObjectiveManager : MonoBehaviour {
     private void OnApplicationQuit()
     {
         if (currentObjective == null)
+        {
             return;
+        }
         // if current objective is completed, set the current objective to be the next one
         if (currentObjective.Completed())
         {
