@@ -5,7 +5,7 @@ using UnityEngine.Purchasing;
 
 /// <summary>
 /// Reports game starts, purchases, restores and non-cancelled failures. It subscribes to static
-/// events in Awake, and the last Awake sets instance.
+/// events in Awake and leaves them when destroyed, and the last Awake sets instance.
 /// </summary>
 public class AnalyticsManager : MonoBehaviour {
 
@@ -24,6 +24,12 @@ public class AnalyticsManager : MonoBehaviour {
 		GameController.e_GameStarted += HandleGameStart;
 		IAPManager.e_purchaseSucceeded += HandleProductPurchased;
 		IAPManager.e_purchaseFailed += HandlePurchaseFailed;
+	}
+
+	void OnDestroy () {
+		GameController.e_GameStarted -= HandleGameStart;
+		IAPManager.e_purchaseSucceeded -= HandleProductPurchased;
+		IAPManager.e_purchaseFailed -= HandlePurchaseFailed;
 	}
 
 	void HandleGameStart()
@@ -88,6 +94,12 @@ public class AnalyticsManager : MonoBehaviour {
 		// Player cancellations are not reported.
 		if(r != PurchaseFailureReason.UserCancelled)
 		{
+			// A failed product has no receipt as a rule; its id alone is reported then.
+			if(string.IsNullOrEmpty(item.receipt))
+			{
+				Spil.Instance.SendiapFailedEvent(r.ToString(), item.definition.id);
+				return;
+			}
 			Dictionary<string, object> storeSpecificId = MiniJsonExtensions.HashtableFromJson(item.receipt);
 			string payload = storeSpecificId["Payload"].ToString();
 

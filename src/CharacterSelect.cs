@@ -94,10 +94,10 @@ public class CharacterSelect : MonoBehaviour {
 	                    pair.Value.transform.localScale = Vector3.MoveTowards(pair.Value.transform.localScale, normalSize,
 	                        hoverGrowSpeed*Time.deltaTime);
 	                }
-	                if (pair.Value.transform.localPosition != Vector3.zero)
+	                if (pair.Value.transform.localPosition != -Vector3.back*200)
 	                {
 	                    pair.Value.transform.localPosition =
-	                        Vector3.MoveTowards(pair.Value.transform.localPosition, Vector3.back*200, hoverSnapSpeed*Time.deltaTime);
+	                        Vector3.MoveTowards(pair.Value.transform.localPosition, -Vector3.back*200, hoverSnapSpeed*Time.deltaTime);
 	                }
 	            }
 	            pair.Value.transform.rotation = Quaternion.Euler(0, rotation, 0);
@@ -174,7 +174,7 @@ public class CharacterSelect : MonoBehaviour {
 
 			characterPanels [i] = rectTrans;
 			critterAvailable[i] = CCPlayerPrefs.CritterIsAvailable(i);
-			if(!critterAvailable[i])
+			if(!critterAvailable[i] && attributes != null)
 			{
 				attributes.Tint(lockedColour);
 			}

@@ -26,11 +26,20 @@ public class CloudTransform : MonoBehaviour
         {
             count = new List<CloudTransform>();
         }
-        // Instances are added here but never removed, so the static list keeps entries across
-        // scene reloads.
+        // Instances are added here and removed when destroyed, so the static list holds only
+        // live clouds.
         count.Add(this);
         defaultCloudColour = cloudSprite.color;
         obstacle = GetComponent<Obstacle>();
+    }
+
+    void OnDestroy()
+    {
+        // A cloud destroyed before its Start may find no list yet.
+        if (count != null)
+        {
+            count.Remove(this);
+        }
     }
 
 

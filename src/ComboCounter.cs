@@ -25,6 +25,11 @@ public class ComboCounter : MonoBehaviour
         PlayerController.e_Jump += HandleJump;
     }
 
+    void OnDestroy()
+    {
+        PlayerController.e_Jump -= HandleJump;
+    }
+
     public static void ResetCombo()
     {
         currentCombo = 0;

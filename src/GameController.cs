@@ -111,6 +111,20 @@ public class GameController : MonoBehaviour {
 		}
 	}
 
+	void OnDestroy () {
+		PlayerController.e_fatalHit -= HandleFatalHit;
+		PlayerController.e_deathAnimFinish -= HandleDeathAnimFinish;
+		Collectible.e_Collected -= HandleCollected;
+		ComboCounter.e_longJump -= HandleLongJump;
+		UI.e_ButtonPressed -= HandleButtonPressed;
+		UI.e_NewState -= HandleNewGUIState;
+		CharacterSelect.e_CharacterSelected -= HandleCharacterSelected;
+		ObstacleSpawnController.e_spawnObstacle -= HandleObstacleSpawned;
+		IAPManager.e_GemsPurchased -= HandleGemsPurchased;
+		IAPManager.e_removeAdsPurchased -= HandleRemoveAdsPurchased;
+		ObjectiveManager.e_objectiveCompleted -= HandleObjectiveCompleted;
+	}
+
 	void HandleObjectiveCompleted () {
 		objectiveCompleted = true;
 	}
@@ -162,8 +176,9 @@ public class GameController : MonoBehaviour {
 
 			// The reward depends on the state when the video ends: in PreGame it pays gems and
 			// starts the ad cooldown; on the continue screen it spends the ad continue and resumes
-			// the run.
-			if(currentState == State.PreGame) {
+			// the run. A video closed early has no reward and pays nothing; the continue screen
+			// shows again.
+			if(currentState == State.PreGame && response.reward != null) {
 
 				Gems.Add(response.reward.reward, AddReason.ad);
 				GiftManager.instance.WatchAd();
@@ -172,9 +187,11 @@ public class GameController : MonoBehaviour {
 				UI.instance.SetGems(Gems.Get());
 				UI.instance.TriggerChest(response.reward.reward);
 				
-			} else if(currentState == State.ContinueScreen) {
+			} else if(currentState == State.ContinueScreen && response.reward != null) {
 				adContinue = false;
 				nextState = State.PreGame;//Continue
+			} else if(currentState == State.ContinueScreen) {
+				UI.instance.TransitionOut();
 			}
 			// Another reward video is requested after each one, so rewardedVideoAvailable can turn
 			// true again through HandleAdAvailable.

@@ -33,10 +33,10 @@ public static class Gems {
 	}
 
     /// <summary>
-    /// The event's wallet value is computed from the cached field before PlayerPrefsCheck, so the
-    /// first call after launch can report a value based on 0 instead of the saved balance.
+    /// The saved balance is loaded first, so the event's wallet value is the balance after the add.
     /// </summary>
     public static void Add (int add, AddReason reason) {
+        PlayerPrefsCheck();
         Dictionary<string, string> addParameters = new Dictionary<string, string>();
         addParameters.Add("walletValue", (gems + add).ToString());
         addParameters.Add("itemValue", add.ToString());
@@ -70,6 +70,7 @@ public static class Gems {
     /// subtraction is reported as "unlockCharacter", whatever characterUnlock says.
     /// </summary>
     public static void Subtract (int subtract, bool characterUnlock) {
+        PlayerPrefsCheck();
         Dictionary<string, string> addParameters = new Dictionary<string, string>();
         addParameters.Add("walletValue", (gems - subtract).ToString());
         addParameters.Add("itemValue", (-subtract).ToString());

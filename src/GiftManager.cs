@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 
 public class GiftManager : MonoBehaviour {
@@ -28,7 +29,7 @@ public class GiftManager : MonoBehaviour {
 		string nextTimeString = CCPlayerPrefs.GetNextGiftString();
 		// If parsing fails, nextGiftTime becomes DateTime.MinValue, which is already past, so a
 		// gift is due as soon as the timer has started.
-		DateTime.TryParse(nextTimeString, out nextGiftTime);
+		DateTime.TryParse(nextTimeString, CultureInfo.InvariantCulture, DateTimeStyles.None, out nextGiftTime);
 
         // The ad cooldown is not saved, so a restart always allows an ad.
         nextAdTime = System.DateTime.Now;
@@ -54,9 +55,9 @@ public class GiftManager : MonoBehaviour {
 	
 	public void GiftClaimed() {
 		nextGiftTime = System.DateTime.Now.AddHours(hoursBetweenGifts).AddMinutes(minutesBetweenGifts);
-		// The time is saved in the current culture's format and read back with DateTime.TryParse,
-		// so a culture change between sessions can make the parse fail.
-		CCPlayerPrefs.SetNextGiftString(nextGiftTime.ToString());
+		// The time is saved and read back in the invariant culture's format, so a culture change
+		// between sessions reads the same time.
+		CCPlayerPrefs.SetNextGiftString(nextGiftTime.ToString(CultureInfo.InvariantCulture));
 	}
 
 	void OnApplicationPause(bool pauseStatus) {

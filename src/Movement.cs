@@ -16,8 +16,8 @@ public class Movement : MonoBehaviour
         moveDirection = newDirection;
 
         // mirror if required
-        if (mirrorObject != null && newDirection == Direction.left)
-            mirrorObject.transform.localScale = new Vector3(-mirrorObject.transform.localScale.x, mirrorObject.transform.localScale.y, mirrorObject.transform.localScale.z);
+        if (mirrorObject != null && (newDirection == Direction.left || newDirection == Direction.right))
+            mirrorObject.transform.localScale = new Vector3((newDirection == Direction.left ? -1 : 1) * Mathf.Abs(mirrorObject.transform.localScale.x), mirrorObject.transform.localScale.y, mirrorObject.transform.localScale.z);
 
         // update velocity if using rigidbody
         if (rigidbody != null && !rigidbody.isKinematic)

@@ -157,6 +157,14 @@ public class ObjectiveManager : MonoBehaviour {
         CCPlayerPrefs.SetCurrentObjectiveProgress(0);
     }
 
+    private void OnDestroy()
+    {
+        if (tracking)
+        {
+            UnTrackCurrentObjective();
+        }
+    }
+
     private void OnApplicationQuit()
     {
         if (currentObjective == null)

@@ -502,8 +502,9 @@ public class PlayerController : MonoBehaviour
         }
 
         SFX.instance.electricity.Play();
-        // The length of the spark effect sets how long the buzz plays.
-        yield return new WaitForSeconds(electricity.duration);
+        // The length of the spark effect sets how long the buzz plays; with no effect it stops
+        // at once.
+        yield return new WaitForSeconds(electricity != null ? electricity.duration : 0f);
         SFX.instance.electricity.Stop();
 
         float timer = 0f;
@@ -563,9 +564,9 @@ public class PlayerController : MonoBehaviour
         if (twinkle != null)
         {
             twinkle.Play();
+            yield return new WaitForSeconds(twinkle.duration);
+            twinkle.Stop();
         }
-        yield return new WaitForSeconds(twinkle.duration);
-        twinkle.Stop();
     }
 
     private IEnumerator Paused()

@@ -127,6 +127,14 @@ public class SocialManager : MonoBehaviour {
         screenshotTex = new Texture2D(Screen.width, Screen.height, TextureFormat.RGB24, false);
     }
 
+    void OnDestroy() {
+        PlayerController.e_Jump -= HandleJump;
+        PlayerController.e_bounce -= HandleBounce;
+        Score.e_add -= HandleScoreAdd;
+        CharacterSelect.e_CharacterUnlocked -= HandleCharacterUnlocked;
+        GameController.e_GameOver -= ResetAllCounts;
+    }
+
     /// <summary>
     /// Handles the authentication.
     /// </summary>

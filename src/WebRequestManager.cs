@@ -38,9 +38,13 @@ public class WebRequestManager : MonoBehaviour {
     //Gets gem frequency from the server
     private IEnumerator GetVersion()
     {
-        WWW versionNoWWW = new WWW(versionNoURL);
+        using WWW versionNoWWW = new WWW(versionNoURL);
         yield return versionNoWWW;
-        // The response body is read as a single float.
-        gemFrequencyFromServer = float.Parse(versionNoWWW.text);
+        // The response body is read as a single float with a decimal point; a failed request
+        // leaves the fallback.
+        if (string.IsNullOrEmpty(versionNoWWW.error))
+        {
+            gemFrequencyFromServer = float.Parse(versionNoWWW.text, System.Globalization.CultureInfo.InvariantCulture);
+        }
     }
 }

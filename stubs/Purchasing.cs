@@ -1,6 +1,7 @@
 // Stand-in for Unity IAP (UnityEngine.Purchasing): the billing service is not rebuilt. The store
-// knows the products it was given, with empty prices, and answers every purchase unpaid; only a
-// test's own call (approvePurchases) makes it approve. Restoring finds nothing bought.
+// knows the products it was given, with empty prices, and answers every purchase unpaid, with no
+// receipt; only a test's own call (approvePurchases) makes it approve. Restoring finds nothing
+// bought.
 using System;
 using System.Collections.Generic;
 
@@ -148,9 +149,9 @@ namespace UnityEngine.Purchasing
             public void InitiatePurchase(string productId)
             {
                 Product product = Array.Find(products.all, p => p.definition.id == productId);
-                product.receipt = Receipt(product);
                 if (approvePurchases)
                 {
+                    product.receipt = Receipt(product);
                     listener.ProcessPurchase(new PurchaseEventArgs { purchasedProduct = product });
                 }
                 else

@@ -1,6 +1,7 @@
 // Stand-in for the Spil Games SDK (SpilGames.Unity): the ad and analytics service is not rebuilt.
 // Each Send…Event logs its name and values; a requested reward video becomes available and plays
-// at once, paying the reward amount that the scene sets.
+// at once; its end reaches the game on the next frame, paying the reward amount that the scene
+// sets, or nothing when a test has the player close it early.
 using System.Collections.Generic;
 using System.Linq;
 using SpilGames.Unity.Metrics;
@@ -24,7 +25,11 @@ namespace SpilGames.Unity
 
         /// <summary>The gems a watched reward video pays; a setting of the scene.</summary>
         public int rewardVideoAmount;
+        /// <summary>Set only by a test: the player closes each video before its end.</summary>
+        public bool closeVideoEarly;
         private bool rewardVideoAvailable;
+        private SpilAdFinishedResponse finished;
+        private SpilSDK sdkObject;
 
         public static Spil Instance
         {
@@ -59,8 +64,19 @@ namespace SpilGames.Unity
             }
             rewardVideoAvailable = false;
             if (OnAdStarted != null) OnAdStarted();
-            SpilAdFinishedResponse response = new SpilAdFinishedResponse { type = "rewardVideo", reward = new SpilRewardResponse { reward = rewardVideoAmount } };
-            if (OnAdFinished != null) OnAdFinished(response);
+            finished = new SpilAdFinishedResponse { type = "rewardVideo", reward = closeVideoEarly ? null : new SpilRewardResponse { reward = rewardVideoAmount } };
+            if (sdkObject == null)
+            {
+                sdkObject = new GameObject("SpilSDK").AddComponent<SpilSDK>();
+            }
+        }
+
+        /// <summary>Reports the end of the video that played, once.</summary>
+        internal void ReportFinished()
+        {
+            SpilAdFinishedResponse response = finished;
+            finished = null;
+            if (response != null && OnAdFinished != null) OnAdFinished(response);
         }
 
         public void RequestMoreApps()
@@ -111,6 +127,15 @@ namespace SpilGames.Unity
         public void SendwalletUpdateEvent(string walletValue, string itemValue, string source, string item, string category)
         {
             Send("walletUpdate", walletValue, itemValue, source, item, category);
+        }
+    }
+
+    /// <summary>The SDK's object in the scene, through which its answers reach the game's frames.</summary>
+    public class SpilSDK : MonoBehaviour
+    {
+        void Update()
+        {
+            Spil.Instance.ReportFinished();
         }
     }
 }

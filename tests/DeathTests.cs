@@ -65,6 +65,29 @@ public class DeathTests
     }
 
     [Fact]
+    public void DeathsWithoutTheirParticleEffectsStillEnd()
+    {
+        Launch.Played();
+        PlayerController player = Launch.Player;
+        player.electricity = null;
+        Launch.Run("tap");
+        Launch.DieByLightning();
+        Launch.Run("wait 2.2");
+        Assert.Equal(UI.State.Continue, UI.currentState);
+        Assert.False(SFX.instance.electricity.isPlaying);
+        Assert.False(Launch.Logged("NullReferenceException"));
+
+        Launch.Played();
+        player = Launch.Player;
+        player.twinkle = null;
+        Launch.Run("tap");
+        WaitFor("Rocket(Clone)");
+        Launch.Run("touch Rocket\nwait 2.5");
+        Assert.Equal(UI.State.Continue, UI.currentState);
+        Assert.False(Launch.Logged("NullReferenceException"));
+    }
+
+    [Fact]
     public void GemsContinueCostsGemsPerSecondAndKeepsTheScore()
     {
         Launch.Played(() => CCPlayerPrefs.SetGems(10));
@@ -118,8 +141,13 @@ public class DeathTests
         Launch.Run("tap");
         Assert.Equal(UI.State.Gameplay, UI.currentState);
 
+        // A video closed early grants no continue; the continue screen shows again.
         Launch.Run("touch StormCloud\nwait 0.5");
         Assert.Equal(UI.State.Continue, UI.currentState);
+        SpilGames.Unity.Spil.Instance.closeVideoEarly = true;
+        Launch.Run("press UI.ContinueAd\nwait 1.5");
+        Assert.Equal(UI.State.Continue, UI.currentState);
+        Assert.Equal(UI.TransitionState.invisible, UI.currentTransitionState);
         Launch.Run("press UI.ContinueDismiss\nwait 0.1");
         Assert.Equal(UI.State.GameOver, UI.currentState);
     }

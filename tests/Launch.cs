@@ -27,8 +27,11 @@ public static class Launch
         return folder;
     }
 
-    /// <summary>Starts the game as the start does, on the prefs of the folder, after setting the prefs given.</summary>
-    public static string Start(string folder, Action prefs = null)
+    /// <summary>
+    /// Starts the game as the start does, on the prefs of the folder, after setting the prefs given
+    /// and changing the built scene as given.
+    /// </summary>
+    public static string Start(string folder, Action prefs = null, Action scene = null)
     {
         Host.NewLaunch(folder);
         logs = new List<string>();
@@ -38,6 +41,10 @@ public static class Launch
             prefs();
         }
         Scene.Build();
+        if (scene != null)
+        {
+            scene();
+        }
         Scene.Start();
         return folder;
     }

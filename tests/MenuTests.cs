@@ -48,6 +48,14 @@ public class MenuTests
         Launch.Run("press UI.CloseOverlay\npress CharacterSelect.SetScroll 0\npress UI.CharacterSelect\nwait 0.1");
         Assert.Equal("BUNNY(Clone)", Critter());
         Assert.Equal(UI.State.PreGame, UI.currentState);
+
+        // A locked character with no attributes still takes its place in the carousel.
+        Launch.Start(Launch.NewFolder(), null, () => UnityEngine.Object.FindObjectOfType<CharacterSelect>().characterPrefabs[3] = Host.Prefab(new GameObject("OWL")));
+        select = UnityEngine.Object.FindObjectOfType<CharacterSelect>();
+        Launch.Run("press UI.CharacterSelectScreen\nwait 0.1\npress CharacterSelect.SetScroll 4");
+        Assert.Equal("Money Cat", select.nameText.text);
+        Assert.True(select.characterUnlockButton.activeSelf);
+        Assert.False(Launch.Logged("NullReferenceException"));
     }
 
     [Fact]
@@ -83,7 +91,7 @@ public class MenuTests
         Assert.Equal(25, CCPlayerPrefs.GetGems());
         Assert.Equal("25 gems", UI.instance.chestText.text);
         Assert.False(UI.instance.freeGiftButton.activeSelf);
-        DateTime next = DateTime.Parse(CCPlayerPrefs.GetNextGiftString());
+        DateTime next = DateTime.Parse(CCPlayerPrefs.GetNextGiftString(), System.Globalization.CultureInfo.InvariantCulture);
         Assert.InRange(next - DateTime.Now, TimeSpan.FromMinutes(389), TimeSpan.FromMinutes(390));
         // The chest plays over the game-over screen, so Escape still retries.
         Launch.Run("key Escape\nwait 1.5");
@@ -93,7 +101,7 @@ public class MenuTests
         Launch.PlayToGameOver();
         Assert.False(UI.instance.freeGiftButton.activeSelf);
 
-        Launch.Start(folder, () => CCPlayerPrefs.SetNextGiftString(DateTime.Now.AddMinutes(-1).ToString()));
+        Launch.Start(folder, () => CCPlayerPrefs.SetNextGiftString(DateTime.Now.AddMinutes(-1).ToString(System.Globalization.CultureInfo.InvariantCulture)));
         Launch.PlayToGameOver();
         Assert.True(UI.instance.freeGiftButton.activeSelf);
     }
@@ -107,6 +115,14 @@ public class MenuTests
         Launch.Run("press UI.RetryButton\nwait 1.5");
         Assert.True(UI.instance.adReadyObject.activeSelf);
 
+        // A video closed early pays nothing.
+        SpilGames.Unity.Spil.Instance.closeVideoEarly = true;
+        Launch.Run("press UI.WatchAnAdForGems");
+        Assert.Equal(0, CCPlayerPrefs.GetGems());
+        Assert.True(UI.instance.adReadyObject.activeSelf);
+        Assert.False(Launch.Logged("NullReferenceException"));
+
+        SpilGames.Unity.Spil.Instance.closeVideoEarly = false;
         Launch.Run("press UI.WatchAnAdForGems");
         Assert.Equal(20, CCPlayerPrefs.GetGems());
         Assert.Equal("20 gems", UI.instance.chestText.text);
@@ -114,7 +130,7 @@ public class MenuTests
 
         // A video watched mid-run pays nothing.
         Launch.Run("tap\npress UI.WatchAnAdForGems");
-        Assert.True(Launch.logs.Count(l => l == "HANDLE AD STARTED") == 2);
+        Assert.True(Launch.logs.Count(l => l == "HANDLE AD STARTED") == 3);
         Assert.Equal(20, CCPlayerPrefs.GetGems());
 
         Launch.DieByLightning();

@@ -221,6 +221,19 @@ public class PlayTests
         Assert.True(Score.Get() > score);
         Launch.Run("wait 2");
         Assert.Null(Launch.Find("CoinFountain(Clone)"));
+
+        // A spawned cloud destroyed while it is lightning leaves the next new game untouched.
+        while (Launch.Find("Cloud(Clone)") == null)
+        {
+            Host.Frame();
+        }
+        Obstacle cloud = Place("Cloud(Clone)", Vector3.down);
+        Launch.Run("touch Cloud\ntouch Cloud WhiteCloud");
+        Assert.True(cloud == null);
+        Launch.DieByLightning();
+        Launch.Run("wait 2\npress UI.ContinueDismiss\nwait 0.1\npress UI.RetryButton\nwait 1.5");
+        Assert.Equal(UI.State.PreGame, UI.currentState);
+        Assert.False(Launch.Logged("MissingReferenceException"));
     }
 
     [Fact]

@@ -155,6 +155,7 @@ public class StartTests
         Launch.Fresh();
         Launch.Run("wait 0.5");
         Assert.Equal(6f, WebRequestManager.instance.gemFrequency);
+        Assert.False(Launch.Logged("FormatException"));
 
         using (HttpListener server = new HttpListener())
         {
@@ -176,6 +177,9 @@ public class StartTests
                 }
             }, null);
             System.Environment.SetEnvironmentVariable(Scene.gemFrequencyUrlSetting, "http://127.0.0.1:" + port + "/gems");
+            // A device whose decimal separator is a comma reads the number the same.
+            System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
             try
             {
                 Launch.Fresh();
@@ -188,6 +192,7 @@ public class StartTests
             finally
             {
                 System.Environment.SetEnvironmentVariable(Scene.gemFrequencyUrlSetting, null);
+                System.Globalization.CultureInfo.CurrentCulture = culture;
             }
             Assert.Equal(2.5f, WebRequestManager.instance.gemFrequency);
         }

@@ -185,7 +185,21 @@ namespace UnityEngine
     public class SpriteRenderer : Renderer
     {
         public Sprite sprite;
-        public Color color = Color.white;
+        private Color tint = Color.white;
+
+        /// <summary>As in the engine, a destroyed renderer's colour can be neither read nor set.</summary>
+        public Color color
+        {
+            get { Live(); return tint; }
+            set { Live(); tint = value; }
+        }
+    }
+
+    public class MissingReferenceException : System.Exception
+    {
+        public MissingReferenceException(string message) : base(message)
+        {
+        }
     }
 
     public class Sprite : Object

@@ -7,6 +7,7 @@ using System.IO;
 using System.IO.Compression;
 using System.Net.Http;
 using System.Text.Json;
+using System.Threading;
 using System.Threading.Tasks;
 
 namespace UnityEngine
@@ -349,14 +350,22 @@ namespace UnityEngine
     }
 
     /// <summary>An HTTP GET; a failed request ends with error set and empty text.</summary>
-    public class WWW
+    public class WWW : IDisposable
     {
         private static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
+        private readonly CancellationTokenSource cancel = new CancellationTokenSource();
         private readonly Task<string> request;
 
         public WWW(string url)
         {
-            request = Task.Run(() => client.GetStringAsync(url));
+            request = Task.Run(() => client.GetStringAsync(url, cancel.Token));
+        }
+
+        /// <summary>Ends the request if it still runs, and frees what it holds.</summary>
+        public void Dispose()
+        {
+            cancel.Cancel();
+            cancel.Dispose();
         }
 
         public bool isDone

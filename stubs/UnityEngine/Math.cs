@@ -21,6 +21,11 @@ namespace UnityEngine
             return a + (b - a) * Clamp01(t);
         }
 
+        public static float Abs(float f)
+        {
+            return Math.Abs(f);
+        }
+
         public static float Floor(float f)
         {
             return (float)Math.Floor(f);

@@ -21,6 +21,15 @@ namespace UnityEngine
             set { objectName = value; }
         }
 
+        /// <summary>Throws, as the engine does, when a destroyed object is used.</summary>
+        internal void Live()
+        {
+            if (destroyed)
+            {
+                throw new MissingReferenceException("the " + GetType().Name + " " + name + " was destroyed");
+            }
+        }
+
         private static bool IsNull(Object o)
         {
             return ReferenceEquals(o, null) || o.destroyed;
