@@ -60,7 +60,6 @@ public static class Gems {
         addParameters.Add("category", "0");
         SpilGames.Unity.Spil.Instance.SendwalletUpdateEvent(addParameters["walletValue"], add.ToString(), "0", addParameters["item"], "0");
 
-        PlayerPrefsCheck();
 		gems += add;
         CCPlayerPrefs.SetGems(gems);
     }
@@ -78,7 +77,6 @@ public static class Gems {
         addParameters.Add("item", "unlockCharacter");
         addParameters.Add("category", "0");
         SpilGames.Unity.Spil.Instance.SendwalletUpdateEvent(addParameters["walletValue"], "-" + subtract, "0", addParameters["item"], "0");
-        PlayerPrefsCheck();
 		gems -= subtract;
         CCPlayerPrefs.SetGems(gems);
 	}
