@@ -5,14 +5,6 @@ using Xunit;
 /// <summary>Deaths, continues, pausing, game over and Escape.</summary>
 public class DeathTests
 {
-    private static void WaitFor(string name)
-    {
-        for (int i = 0; i < 60 * 60 && Launch.Find(name) == null; i++)
-        {
-            Host.Frame();
-        }
-    }
-
     [Fact]
     public void EachKindOfHazardHasItsOwnDeath()
     {
@@ -37,7 +29,7 @@ public class DeathTests
         Launch.Played();
         player = Launch.Player;
         Launch.Run("tap");
-        WaitFor("Plane(Clone)");
+        Launch.WaitFor("Plane(Clone)");
         Launch.Run("touch Plane");
         Transform plane = player.transform.parent;
         Assert.Equal("Plane(Clone)", plane.name);
@@ -51,7 +43,7 @@ public class DeathTests
         Launch.Played();
         player = Launch.Player;
         Launch.Run("tap");
-        WaitFor("Rocket(Clone)");
+        Launch.WaitFor("Rocket(Clone)");
         Launch.Run("touch Rocket");
         Assert.Equal("Rocket(Clone)", player.transform.parent.name);
         Launch.Run("wait 1");
@@ -81,7 +73,7 @@ public class DeathTests
         player = Launch.Player;
         player.twinkle = null;
         Launch.Run("tap");
-        WaitFor("Rocket(Clone)");
+        Launch.WaitFor("Rocket(Clone)");
         Launch.Run("touch Rocket\nwait 2.5");
         Assert.Equal(UI.State.Continue, UI.currentState);
         Assert.False(Launch.Logged("NullReferenceException"));

@@ -81,6 +81,15 @@ public static class Launch
         return Host.SceneObjects().FirstOrDefault(g => g.name == name);
     }
 
+    /// <summary>Runs frames until an object of the name is live, for a minute of game time at most.</summary>
+    public static void WaitFor(string name)
+    {
+        for (int i = 0; i < 60 * 60 && Find(name) == null; i++)
+        {
+            Host.Frame();
+        }
+    }
+
     public static int Count(string name)
     {
         return Host.SceneObjects().Count(g => g.name == name);

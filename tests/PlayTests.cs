@@ -223,10 +223,7 @@ public class PlayTests
         Assert.Null(Launch.Find("CoinFountain(Clone)"));
 
         // A spawned cloud destroyed while it is lightning leaves the next new game untouched.
-        while (Launch.Find("Cloud(Clone)") == null)
-        {
-            Host.Frame();
-        }
+        Launch.WaitFor("Cloud(Clone)");
         Obstacle cloud = Place("Cloud(Clone)", Vector3.down);
         Launch.Run("touch Cloud\ntouch Cloud WhiteCloud");
         Assert.True(cloud == null);
