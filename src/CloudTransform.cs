@@ -16,19 +16,19 @@ public class CloudTransform : MonoBehaviour
     private Color defaultCloudColour;
     private Obstacle obstacle;
     private GameObject lightningObject;
-    private static List<CloudTransform> count;
+    private static List<CloudTransform> clouds;
 
     public static bool canTransform = true;
 
     void Start()
     {
-        if (count == null)
+        if (clouds == null)
         {
-            count = new List<CloudTransform>();
+            clouds = new List<CloudTransform>();
         }
         // Instances are added here and removed when destroyed, so the static list holds only
         // live clouds.
-        count.Add(this);
+        clouds.Add(this);
         defaultCloudColour = cloudSprite.color;
         obstacle = GetComponent<Obstacle>();
     }
@@ -36,9 +36,9 @@ public class CloudTransform : MonoBehaviour
     void OnDestroy()
     {
         // A cloud destroyed before its Start may find no list yet.
-        if (count != null)
+        if (clouds != null)
         {
-            count.Remove(this);
+            clouds.Remove(this);
         }
     }
 
@@ -73,13 +73,13 @@ public class CloudTransform : MonoBehaviour
 
     public static void TransformAll(bool b)
     {
-        for (int i = 0; i < count.Count; i++)
+        for (int i = 0; i < clouds.Count; i++)
         {
             // Skipping clouds already in the target state avoids spawning a second lightning
             // object.
-            if (count[i].transformed != b)
+            if (clouds[i].transformed != b)
             {
-                count[i].Transform(b);
+                clouds[i].Transform(b);
             }
         }
     }
