@@ -178,7 +178,7 @@ public static class CCPlayerPrefs {
 		PlayerPrefs.SetInt("charactersUnlockedIndex", i);
 	}
 
-	public static int getJumpIndex()
+	public static int GetJumpIndex()
 	{
 		return PlayerPrefs.GetInt("jumpIndex");
 	}

@@ -106,7 +106,7 @@ public class SocialManager : MonoBehaviour {
         instance = this;
         unlockCount = CCPlayerPrefs.GetUnlockCount();
         unlockIndex = CCPlayerPrefs.GetUnlockIndex();
-        jumpIndex = CCPlayerPrefs.getJumpIndex();
+        jumpIndex = CCPlayerPrefs.GetJumpIndex();
         bounceIndex = CCPlayerPrefs.GetBounceIndex();
         scoreIndex = CCPlayerPrefs.GetScoreIndex();
         PlayerController.e_Jump += HandleJump;
