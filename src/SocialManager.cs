@@ -261,8 +261,7 @@ public class SocialManager : MonoBehaviour {
     /// </summary>
     /// <param name="a">The achievement.</param>
     private void UnlockAchievement(Achievement a) {
-        string key = string.Empty;
-        key = a.androidKey;
+        string key = a.androidKey;
 
         /* Unlock achievement based on key*/
 
@@ -276,8 +275,7 @@ public class SocialManager : MonoBehaviour {
     /// </summary>
     /// <param name="score">Score.</param>
     public void ReportScore(int score) {
-        string leaderboardKey = string.Empty;
-        leaderboardKey = androidLeaderboardKey;
+        string leaderboardKey = androidLeaderboardKey;
 
         
         // The callback only logs the result; a failed report is not retried.
