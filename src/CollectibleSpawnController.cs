@@ -95,7 +95,7 @@ public class CollectibleSpawnController : MonoBehaviour
         {
             // With no-ads set, the wait is halved, doubling the gem rate.
             yield return new WaitForSeconds(CCPlayerPrefs.GetNoAds() ? WebRequestManager.instance.gemFrequency / 2 : WebRequestManager.instance.gemFrequency);
-            SpawnGem(Random.value > 0.5f ? true : false);
+            SpawnGem(Random.value > 0.5f);
         }
     }
 }

@@ -75,7 +75,7 @@ public class GameController : MonoBehaviour {
 
 		// The tutorial runs until CCPlayerPrefs records it finished; Tutorial() sets that flag
 		// after the last message.
-		playTutorial = CCPlayerPrefs.GetTutorialFinished()?false:true;
+		playTutorial = !CCPlayerPrefs.GetTutorialFinished();
 
 		// The FSM starts before the event subscriptions below, but its first state only yields
 		// after setup, so handlers are in place before any input is read.

@@ -181,8 +181,8 @@ public class ObstacleSpawnController : MonoBehaviour
             {
                 // Even odds for either side. Obstacles from the left move right and those from the
                 // right move left, so both cross the level.
-                bool SpawnLeft = Random.value > 0.5 ? true : false;
-                if (SpawnLeft)
+                bool spawnLeft = Random.value > 0.5;
+                if (spawnLeft)
                 {
                     spawnPosition = Vector3.Lerp(LevelBounds.BottomLeft(), LevelBounds.TopLeft(), Random.value);
                     spawnPosition += Vector3.left * distanceFromBounds;
@@ -194,7 +194,7 @@ public class ObstacleSpawnController : MonoBehaviour
                 }
                 GameObject thisObstacle = Instantiate(info.prefab, spawnPosition, Quaternion.identity);
                 Obstacle obstacle = thisObstacle.GetComponent<Obstacle>();
-                obstacle.SetDirection(SpawnLeft ? Direction.right : Direction.left);
+                obstacle.SetDirection(spawnLeft ? Direction.right : Direction.left);
                 if (e_spawnObstacle != null)
                 {
                     e_spawnObstacle(obstacle);
