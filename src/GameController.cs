@@ -264,7 +264,7 @@ public class GameController : MonoBehaviour {
 	            Score.Add(newScore);
 
 				UI.instance.SetScore(Score.Get());
-				UI.instance.NewFloatingText((Vector2)Camera.main.WorldToScreenPoint(info.position), "+" + newScore, 0f, Size.small);
+				UI.instance.NewFloatingText(Camera.main.WorldToScreenPoint(info.position), "+" + newScore, 0f, Size.small);
 
 			} else {
 
@@ -273,7 +273,7 @@ public class GameController : MonoBehaviour {
 				Gems.Add(1, AddReason.Gameplay);
 
 				UI.instance.SetGems(Gems.Get());
-				UI.instance.NewFloatingText((Vector2)Camera.main.WorldToScreenPoint(info.position), LanguageManager.Instance.GetTextValue("Gameplay.GemGet"), 0f, Size.small);
+				UI.instance.NewFloatingText(Camera.main.WorldToScreenPoint(info.position), LanguageManager.Instance.GetTextValue("Gameplay.GemGet"), 0f, Size.small);
 				
 			}
 		}
