@@ -44,8 +44,8 @@ public class AnalyticsManager : MonoBehaviour {
 	{
 		// The receipt's Payload holds inner JSON whose "json" field is escaped. Backslashes are
 		// stripped before it is parsed as the store order.
-		Dictionary<string, object> storeSpecificId = MiniJsonExtensions.HashtableFromJson(e.purchasedProduct.receipt);
-		string payload = storeSpecificId["Payload"].ToString();
+		Dictionary<string, object> receipt = MiniJsonExtensions.HashtableFromJson(e.purchasedProduct.receipt);
+		string payload = receipt["Payload"].ToString();
 		JSONObject node = new JSONObject(payload);
 		string jsonString = node.GetField("json").str;
 		jsonString = jsonString.Replace("\\", string.Empty);
@@ -100,8 +100,8 @@ public class AnalyticsManager : MonoBehaviour {
 				Spil.Instance.SendiapFailedEvent(r.ToString(), item.definition.id);
 				return;
 			}
-			Dictionary<string, object> storeSpecificId = MiniJsonExtensions.HashtableFromJson(item.receipt);
-			string payload = storeSpecificId["Payload"].ToString();
+			Dictionary<string, object> receipt = MiniJsonExtensions.HashtableFromJson(item.receipt);
+			string payload = receipt["Payload"].ToString();
 
 			JSONObject node = new JSONObject(payload);
 			string jsonString = node.GetField("json").str;
