@@ -196,8 +196,7 @@ public class DeathTests
         Launch.Played(() => CCPlayerPrefs.SetGems(150));
         Launch.Run("tap\ntouch Coin\ntouch Coin");
         int score = Score.Get();
-        Launch.DieByLightning();
-        Launch.Run("wait 2\npress UI.ContinueDismiss\nwait 0.1");
+        Launch.DieAndDismiss();
         UI ui = UI.instance;
         Assert.Equal(UI.State.GameOver, UI.currentState);
         Assert.Equal(score, CCPlayerPrefs.GetHighScore());

@@ -112,12 +112,18 @@ public static class Launch
         Run("touch StormCloud\nwait 0.2\ntouch Lightning");
     }
 
+    /// <summary>Dies by lightning and dismisses the continue screen, which ends the run.</summary>
+    public static void DieAndDismiss()
+    {
+        DieByLightning();
+        Run("wait 2\npress UI.ContinueDismiss\nwait 0.1");
+    }
+
     /// <summary>Plays a run to the game-over screen.</summary>
     public static void PlayToGameOver()
     {
         Run("tap");
-        DieByLightning();
-        Run("wait 2\npress UI.ContinueDismiss\nwait 0.1");
+        DieAndDismiss();
         Assert.Equal(UI.State.GameOver, UI.currentState);
     }
 }

@@ -133,8 +133,8 @@ public class MenuTests
         Assert.True(Launch.logs.Count(l => l == "HANDLE AD STARTED") == 3);
         Assert.Equal(20, CCPlayerPrefs.GetGems());
 
-        Launch.DieByLightning();
-        Launch.Run("wait 2\npress UI.ContinueDismiss\nwait 0.1\npress UI.RetryButton\nwait 1.5");
+        Launch.DieAndDismiss();
+        Launch.Run("press UI.RetryButton\nwait 1.5");
         Assert.Equal(UI.State.PreGame, UI.currentState);
         Assert.False(UI.instance.adReadyObject.activeSelf);
     }
@@ -193,8 +193,7 @@ public class MenuTests
             Launch.Run("touch Coin");
         }
         Assert.True(Launch.Logged("Achievement reported: score_20 100"));
-        Launch.DieByLightning();
-        Launch.Run("wait 2\npress UI.ContinueDismiss\nwait 0.1");
+        Launch.DieAndDismiss();
         Assert.True(Launch.Logged("Achievement reported: first_game_1 100"));
         Launch.Run("press UI.SpinToWinStart");
         Assert.True(Launch.Logged("Achievement reported: unlock_1 100"));
@@ -219,8 +218,8 @@ public class MenuTests
     {
         Launch.Played();
         Launch.Run("tap\ntouch Coin\ntouch Coin");
-        Launch.DieByLightning();
-        Launch.Run("wait 2\npress UI.ContinueDismiss\nwait 0.1\npress UI.ShareScore");
+        Launch.DieAndDismiss();
+        Launch.Run("press UI.ShareScore");
         Assert.True(Launch.Logged("I scored " + Score.Get() + " points! Can you beat me? [image 1080x1920]"));
     }
 

@@ -16,8 +16,7 @@ public class ObjectiveTests
         Launch.Run("tap\nwait 0.3\ntap\nwait 0.3\ntap\nwait 0.3\ntap\nwait 0.3");
         Assert.Equal(0, Manager.currentObjectiveNo);
         Assert.Equal(3, Manager.currentObjective.Count());
-        Launch.DieByLightning();
-        Launch.Run("wait 2\npress UI.ContinueDismiss\nwait 0.1");
+        Launch.DieAndDismiss();
         Assert.Equal(1, Manager.currentObjectiveNo);
         Assert.Equal(1, CCPlayerPrefs.GetCurrentObjective());
 
@@ -51,16 +50,14 @@ public class ObjectiveTests
         Launch.Played(() => CCPlayerPrefs.SetCurrentObjective(1));
         Launch.Run("tap\ntouch Coin\ntouch Coin");
         Assert.Equal(2, Manager.currentObjective.Count());
-        Launch.DieByLightning();
-        Launch.Run("wait 2\npress UI.ContinueDismiss\nwait 0.1");
+        Launch.DieAndDismiss();
         Assert.Equal(0, Manager.currentObjective.Count());
         Assert.Equal(1, Manager.currentObjectiveNo);
 
         Launch.Run("press UI.RetryButton\nwait 1.5\ntap\ntouch Coin\ntouch Coin\ntouch Coin\ntouch Coin\ntouch Coin");
         Assert.Equal(3, Manager.currentObjective.Count());
         Assert.True(Manager.currentObjective.Completed());
-        Launch.DieByLightning();
-        Launch.Run("wait 2\npress UI.ContinueDismiss\nwait 0.1");
+        Launch.DieAndDismiss();
         Assert.Equal(2, Manager.currentObjectiveNo);
     }
 
@@ -81,8 +78,7 @@ public class ObjectiveTests
         Manager.objectives[7].SetCount(49);
         Launch.Run("tap\nwait 0.3");
         Assert.True(Manager.currentObjective.Completed());
-        Launch.DieByLightning();
-        Launch.Run("wait 2\npress UI.ContinueDismiss\nwait 0.1");
+        Launch.DieAndDismiss();
         Assert.Null(Manager.currentObjective);
         Assert.False(ObjectiveManager.tracking);
         Launch.Run("press UI.RetryButton\nwait 1.5\ntap\nwait 0.3");

@@ -227,8 +227,8 @@ public class PlayTests
         Obstacle cloud = Place("Cloud(Clone)", Vector3.down);
         Launch.Run("touch Cloud\ntouch Cloud WhiteCloud");
         Assert.True(cloud == null);
-        Launch.DieByLightning();
-        Launch.Run("wait 2\npress UI.ContinueDismiss\nwait 0.1\npress UI.RetryButton\nwait 1.5");
+        Launch.DieAndDismiss();
+        Launch.Run("press UI.RetryButton\nwait 1.5");
         Assert.Equal(UI.State.PreGame, UI.currentState);
         Assert.False(Launch.Logged("MissingReferenceException"));
     }

@@ -39,25 +39,20 @@ public class StartTests
         Assert.Equal("42", ui.gemsText[0].text);
         Assert.Equal("17", ui.highScoreText[0].text);
 
-        CritterAttributes fox = FindObject<CharacterSelect>().characterPrefabs[2].GetComponent<CritterAttributes>();
+        CritterAttributes fox = Object.FindObjectOfType<CharacterSelect>().characterPrefabs[2].GetComponent<CritterAttributes>();
         Assert.Equal("FOX(Clone)", Launch.Player.critterParent.GetComponentInChildren<CritterAttributes>().name);
-        Assert.Equal(fox.directionalLightColour, FindObject<GameController>().directionalLight.color);
-        Assert.Equal(fox.cloudTintColour, FindObject<GameController>().cloudTintMaterial.color);
+        Assert.Equal(fox.directionalLightColour, Object.FindObjectOfType<GameController>().directionalLight.color);
+        Assert.Equal(fox.cloudTintColour, Object.FindObjectOfType<GameController>().cloudTintMaterial.color);
         Assert.Equal(fox.ambientColour, RenderSettings.ambientLight);
-        Assert.Same(fox.backgroundSprites[1], FindObject<BackgroundAnimator>().backgroundLayer1.GetComponent<SpriteRenderer>().sprite);
+        Assert.Same(fox.backgroundSprites[1], Object.FindObjectOfType<BackgroundAnimator>().backgroundLayer1.GetComponent<SpriteRenderer>().sprite);
 
         Assert.Equal(5, Launch.Count("Coin(Clone)"));
-        Assert.All(FindObject<IAPManager>().priceDisplays, t => Assert.Equal(string.Empty, t.text));
+        Assert.All(Object.FindObjectOfType<IAPManager>().priceDisplays, t => Assert.Equal(string.Empty, t.text));
         Assert.True(SFX.instance.music.isPlaying);
         Assert.True(SFX.instance.masterMixer.GetFloat("masterVolume", out float volume));
         Assert.Equal(-80f, volume);
         Assert.True(Launch.Logged("Sign-in asked"));
         Assert.True(Launch.Logged("Spil requestRewardVideo"));
-    }
-
-    private static T FindObject<T>() where T : Object
-    {
-        return Object.FindObjectOfType<T>();
     }
 
     [Fact]
